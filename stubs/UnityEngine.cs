@@ -147,19 +147,15 @@ namespace UnityEngine
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
 
+        // The local place stays, as with the engine's SetParent(parent, false).
         public Transform parent
         {
             get => this.parentTransform;
             set
             {
-                // The world place stays, as with the engine's parent setter.
-                Vector3 p = this.position;
-                Quaternion r = this.rotation;
                 this.parentTransform?.children.Remove(this);
                 this.parentTransform = value;
                 value?.children.Add(this);
-                this.position = p;
-                this.rotation = r;
             }
         }
 
@@ -174,8 +170,6 @@ namespace UnityEngine
             get => this.parent is null ? this.localRotation : this.parent.rotation * this.localRotation;
             set => this.localRotation = this.parent is null ? value : Quaternion.Inverse(this.parent.rotation) * value;
         }
-
-        public int childCount => this.children.Count;
 
         public Transform GetChild(int index)
         {
@@ -393,7 +387,6 @@ namespace UnityEngine
         public float x, y, z;
         public static Vector3 up => new Vector3(0, 1, 0);
         public static Vector3 down => new Vector3(0, -1, 0);
-        public static Vector3 left => new Vector3(-1, 0, 0);
         public static Vector3 right => new Vector3(1, 0, 0);
 
         public Vector3(float x, float y, float z = 0f)
@@ -512,11 +505,6 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random random = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            random = new System.Random(seed);
-        }
 
         public static int Range(int minInclusive, int maxExclusive) => random.Next(minInclusive, maxExclusive);
         public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);

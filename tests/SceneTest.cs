@@ -51,6 +51,7 @@ public abstract class SceneTest : IDisposable
     protected static void Land(int x, int y)
     {
         Grid.grid[x, y] = new GameObject("Landed").transform;
+        Grid.grid[x, y].position = new Vector3(x, y);
     }
 
     protected static string[] Commands()
