@@ -159,7 +159,7 @@ public static class Scene
             string value = c is Text t ? t.text : c is TextMeshProUGUI m ? m.text : c is Toggle g ? (g.isOn ? "on" : "off") : null;
             if (!string.IsNullOrEmpty(value))
             {
-                text.AppendLine("  " + c.gameObject.name + ": " + value);
+                text.AppendLine("  " + c.gameObject.name + ": " + value.Trim());
             }
         }
         foreach (AudioSource a in shown.OfType<AudioSource>())
