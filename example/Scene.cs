@@ -168,9 +168,10 @@ public static class Scene
         }
         var cells = shown.OfType<SpriteRenderer>().Where(s => s.sprite != null && InView(s.transform.position, at))
             .Select(s => (x: Cell(s.transform.position.x), y: Cell(s.transform.position.y), c: s.sprite.name[0])).ToList();
-        for (int y = cells.Count > 0 ? cells.Max(s => s.y) : 0; cells.Count > 0 && y >= cells.Min(s => s.y); y--)
+        int left = cells.Count > 0 ? cells.Min(s => s.x) : 0, bottom = cells.Count > 0 ? cells.Min(s => s.y) : 0;
+        for (int y = cells.Count > 0 ? cells.Max(s => s.y) : -1; y >= bottom; y--)
         {
-            char[] row = Enumerable.Range(cells.Min(s => s.x), cells.Max(s => s.x) - cells.Min(s => s.x) + 1)
+            char[] row = Enumerable.Range(left, cells.Max(s => s.x) - left + 1)
                 .Select(x => cells.Where(s => s.x == x && s.y == y).Select(s => s.c).FirstOrDefault(' ')).ToArray();
             text.AppendLine("  " + new string(row).TrimEnd());
         }
