@@ -342,7 +342,7 @@ namespace UnityEngine
 
         internal static IEnumerable<T> All<T>(bool activeOnly)
         {
-            return objects.Where(g => !g.Dead && (!activeOnly || g.activeInHierarchy)).SelectMany(g => g.components.OfType<T>()).ToList();
+            return objects.Where(g => !g.Dead && (!activeOnly || g.activeInHierarchy)).SelectMany(g => g.components.OfType<T>());
         }
 
         internal static void Kill(Object obj)
