@@ -176,9 +176,10 @@ public class UIManager : MonoBehaviour
             // D9 pads to nine digits, e.g. 1234 shows as 000001234.
             top.GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = score.score.ToString("D9");
         }
-        // Unused rows get an empty name; their score child text is left as it was.
+        // Unused rows get an empty name and score.
         while (i < 10)
         {
+            GameObject.Find("Leaderboard_UI").transform.GetChild(i).GetChild(0).GetComponent<TextMeshProUGUI>().text = string.Empty;
             GameObject.Find("Leaderboard_UI").transform.GetChild(i++).GetComponent<TextMeshProUGUI>().text = string.Empty;
         }
     }

@@ -26,9 +26,9 @@ public class VideoManager : MonoBehaviour
     public IEnumerator HandleVideo()
     {
         yield return new WaitUntil(() => this.videoPlayer.isPlaying);
-        // Stops two frames before the end instead of the last frame, since playback may never
+        // Stops from two frames before the end on, since playback may skip frames or never
         // report the final frame index.
-        yield return new WaitUntil(() => this.videoPlayer.frame == (long) (this.videoPlayer.frameCount - 2));
+        yield return new WaitUntil(() => this.videoPlayer.frame >= (long) (this.videoPlayer.frameCount - 2));
 
         Destroy(this.videoPlayer.gameObject);
         this.UICanvas.gameObject.SetActive(true);

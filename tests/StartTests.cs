@@ -18,6 +18,20 @@ public class StartTests : SceneTest
     }
 
     [Fact]
+    public void IntroThatEndsPastTheFrameItWaitsForStillStartsTheGame()
+    {
+        Canvas canvas = Find<Canvas>();
+        canvas.gameObject.SetActive(false);
+        VideoManager intro = new GameObject("IntroVideo").AddComponent<VideoManager>();
+        intro.gameObject.AddComponent<UnityEngine.Video.VideoPlayer>().frameCount = 20;
+        intro.UICanvas = canvas;
+        Scene.Run(Scene.FRAME_TIME);
+        intro.GetComponent<UnityEngine.Video.VideoPlayer>().frame = 20;
+        Scene.Run(Scene.FRAME_TIME);
+        Assert.True(canvas.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void BackClosesThePromptElseGoesToTheScreenBefore()
     {
         Say("VIEW SCORES", "DELETE SCORES", "back");
