@@ -34,38 +34,38 @@ public class VideoManager : MonoBehaviour
         this.UICanvas.gameObject.SetActive(true);
         // FindObjectsOfTypeAll is used because inactive objects are not found by ordinary
         // searches.
-        SpriteRenderer[] sprites = Resources.FindObjectsOfTypeAll<SpriteRenderer>() as SpriteRenderer[];
+        SpriteRenderer[] sprites = Resources.FindObjectsOfTypeAll<SpriteRenderer>();
         foreach (SpriteRenderer sprite in sprites)
         {
             sprite.gameObject.SetActive(true);
         }
 
         // re-activate everything else as well
-        WearHFPlugin.WearHF[] whfs = Resources.FindObjectsOfTypeAll<WearHFPlugin.WearHF>() as WearHFPlugin.WearHF[];
+        WearHFPlugin.WearHF[] whfs = Resources.FindObjectsOfTypeAll<WearHFPlugin.WearHF>();
         foreach (WearHFPlugin.WearHF whf in whfs)
         {
             whf.gameObject.SetActive(true);
         }
 
-        UIManager[] ums = Resources.FindObjectsOfTypeAll<UIManager>() as UIManager[];
+        UIManager[] ums = Resources.FindObjectsOfTypeAll<UIManager>();
         foreach (UIManager um in ums)
         {
             um.gameObject.SetActive(true);
         }
 
-        SettingsManager[] sms = Resources.FindObjectsOfTypeAll<SettingsManager>() as SettingsManager[];
+        SettingsManager[] sms = Resources.FindObjectsOfTypeAll<SettingsManager>();
         foreach (SettingsManager sm in sms)
         {
             sm.gameObject.SetActive(true);
         }
 
-        ScoreManager[] scms = Resources.FindObjectsOfTypeAll<ScoreManager>() as ScoreManager[];
+        ScoreManager[] scms = Resources.FindObjectsOfTypeAll<ScoreManager>();
         foreach (ScoreManager scm in scms)
         {
             scm.gameObject.SetActive(true);
         }
 
-        LeaderboardManager[] lms = Resources.FindObjectsOfTypeAll<LeaderboardManager>() as LeaderboardManager[];
+        LeaderboardManager[] lms = Resources.FindObjectsOfTypeAll<LeaderboardManager>();
         foreach (LeaderboardManager lm in lms)
         {
             lm.gameObject.SetActive(true);
@@ -73,7 +73,7 @@ public class VideoManager : MonoBehaviour
 
         // TetrominoManager comes last because its Start finds the other managers and UI objects,
         // which must be active by then.
-        TetrominoManager[] tms = Resources.FindObjectsOfTypeAll<TetrominoManager>() as TetrominoManager[];
+        TetrominoManager[] tms = Resources.FindObjectsOfTypeAll<TetrominoManager>();
         foreach (TetrominoManager tm in tms)
         {
             tm.gameObject.SetActive(true);
