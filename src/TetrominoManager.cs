@@ -511,8 +511,7 @@ public class TetrominoManager : MonoBehaviour
         // the trick
         q = Quaternion.Inverse(Quaternion.FromToRotation(Vector3.up, q * Vector3.up)) * q;
 
-        Vector3 angle = (q).eulerAngles;
-        return angle.y;
+        return q.eulerAngles.y;
     }
 
     public Vector3 GetPositionFromGyro()
