@@ -428,26 +428,26 @@ public class TetrominoManager : MonoBehaviour
 
     private void ImportScores(String voiceCommand)
     {
-        List<Score> k = UnityEngine.Object.FindObjectOfType<LeaderboardManager>().GetImportLeaderboard();
+        List<Score> scores = UnityEngine.Object.FindObjectOfType<LeaderboardManager>().GetImportLeaderboard();
         // An empty import changes nothing, and the prompt stays open.
-        if (k.Count == 0)
+        if (scores.Count == 0)
         {
             return;
         }
         // Only the merge mode is handled here; without it the prompt simply closes.
         if (UnityEngine.Object.FindObjectOfType<SettingsManager>().ImportMode)
         {
-            k.AddRange(UnityEngine.Object.FindObjectOfType<LeaderboardManager>().GetLeaderboard());
+            scores.AddRange(UnityEngine.Object.FindObjectOfType<LeaderboardManager>().GetLeaderboard());
             // Merge keeps at most 10 entries after removing duplicates and sorting with Score's
             // own ordering, matching the 10 rows the leaderboard UI fills.
-            k = k.Distinct().ToList();
-            k.Sort();
-            if (k.Count > 10)
+            scores = scores.Distinct().ToList();
+            scores.Sort();
+            if (scores.Count > 10)
             {
-                k = k.GetRange(0, 10);
+                scores = scores.GetRange(0, 10);
             }
-            UnityEngine.Object.FindObjectOfType<LeaderboardManager>().SaveLeaderboard(k);
-            UnityEngine.Object.FindObjectOfType<UIManager>().SetUpLeaderboard(k);
+            UnityEngine.Object.FindObjectOfType<LeaderboardManager>().SaveLeaderboard(scores);
+            UnityEngine.Object.FindObjectOfType<UIManager>().SetUpLeaderboard(scores);
         }
         this.CloseMenu(String.Empty);
     }
