@@ -442,9 +442,9 @@ public class TetrominoManager : MonoBehaviour
             // own ordering, matching the 10 rows the leaderboard UI fills.
             scores = scores.Distinct().ToList();
             scores.Sort();
-            if (scores.Count > 10)
+            if (scores.Count > LeaderboardManager.MAX_SCORES)
             {
-                scores = scores.GetRange(0, 10);
+                scores = scores.GetRange(0, LeaderboardManager.MAX_SCORES);
             }
             UnityEngine.Object.FindObjectOfType<LeaderboardManager>().SaveLeaderboard(scores);
             UnityEngine.Object.FindObjectOfType<UIManager>().SetUpLeaderboard(scores);

@@ -177,7 +177,7 @@ public class UIManager : MonoBehaviour
             top.GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = score.score.ToString("D9");
         }
         // Unused rows get an empty name and score.
-        while (i < 10)
+        while (i < LeaderboardManager.MAX_SCORES)
         {
             GameObject.Find("Leaderboard_UI").transform.GetChild(i).GetChild(0).GetComponent<TextMeshProUGUI>().text = string.Empty;
             GameObject.Find("Leaderboard_UI").transform.GetChild(i++).GetComponent<TextMeshProUGUI>().text = string.Empty;
