@@ -48,8 +48,8 @@ public static class Scene
         Put<TextMeshProUGUI>("startGameText", 14, 12, canvas).text = "say READY";
         Put<TextMeshProUGUI>("PauseText", 14, 10, canvas).text = "PAUSE";
         Put<TextMeshProUGUI>("ScoreText", 14, 8, canvas);
-        GameObject rows = Make("Leaderboard_UI", 0, -9, canvas);
-        for (int i = 1; i <= 10; i++)
+        GameObject rows = Make("Leaderboard_UI", 0, UIManager.CAMERA_POS_LEADERBOARD_Y, canvas);
+        for (int i = 1; i <= LeaderboardManager.MAX_SCORES; i++)
         {
             Put<TextMeshProUGUI>("Score" + i, 10, -3 - i, Put<TextMeshProUGUI>("Name" + i, 0, -3 - i, rows).gameObject);
         }
